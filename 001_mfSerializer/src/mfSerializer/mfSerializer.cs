@@ -1,0 +1,731 @@
+namespace mfXmlSerializer
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Collections;
+    using System.Reflection;
+    using System.Reflection.Emit;
+
+    using MSA = System.Reflection.MethodAttributes;
+    using System.Xml;
+    using System.IO;
+    using System.Ext.Xml;
+
+    public class InspectParameter
+    {
+        public mfMapElement MapElement { get; set; }
+        public Int32 Depth { get; set; }
+    }
+    
+    public enum mfEnumSerializationType
+    {
+        Class,
+        Element,    // "normal" element strings, convertible to a (value)type
+        Array,
+        DateTime,
+        Enum,
+        Boolean
+    }
+
+    public class mfMapElement
+    {
+        private const
+        string C_STR_DATETIMEFORMAT = "MM/dd/yyyy HH:mm:ss";
+
+        public 
+        mfMapElement(string name)
+        {
+            if (name == null || (name != null && name == string.Empty))
+                throw new mfXmlException(GetType() + " needs a valid name");
+
+            Name = name;
+        }
+
+        public 
+        string Name { get; set; }
+
+        public 
+        MethodInfo SetMethod { get; set; }
+
+
+        public
+        MethodInfo GetMethod { get; set; }
+
+
+        public
+        Type ElementType 
+        { 
+            get 
+            {
+                if (GetMethod == null)
+                    return null;
+
+                return GetMethod.ReturnType;
+            } 
+        }
+
+        public
+        mfSerializationMap ChildMap { get; set; }
+        
+        public
+        bool HasChildMap
+        {
+            get
+            {
+                if (ChildMap == null) 
+                    return false;
+                
+                return true;
+            }
+        }
+
+        public
+        bool IsComplete
+        {
+            get
+            {
+                if (SetMethod == null || 
+                    GetMethod == null)
+                    return false;
+
+                return true;
+            }
+        }
+
+        public
+        mfEnumSerializationType SerializationType { get; set; }
+
+
+        /// <summary>
+        /// Handle serialization of the data
+        /// </summary>
+        /// <param name="xmlWriter">The XmlWriter of the serialization process</param>
+        /// <param name="target">Instance that holds the property of this element</param>
+        public
+        void Serialize(System.Ext.Xml.XmlWriter xmlWriter, object target)
+        {
+            // Important order in "struct"!
+            // Important appearance of "bool" in enum!
+            switch (SerializationType)
+            {
+                case mfEnumSerializationType.Class:
+                    Check4ChildMap();
+
+                    // the serialization process continues with the 
+                    //  sub-object "childMap" (and the target instance that the method will
+                    //  invoked 4 this. This ensure the leaving of the
+                    //  hierarchie in the order 2 call this method
+                    Object elementInstance = GetMethod.Invoke(target, null);
+                    if (elementInstance == null)
+                        return;
+
+                    ChildMap.SerializeMap(xmlWriter, elementInstance);
+
+                    // Now everything is complete -> RECURSION
+                    break;
+
+                case mfEnumSerializationType.DateTime:
+                    MethodInfo toStringMethodInfo = ElementType
+                        .GetMethod("ToString", new Type[] { typeof(string) });
+                    
+                    // 1. GetMethod => return property value
+                    // 2. toString => invoke "ToString(string format)" on InvokationInstance from 1.
+                    Object InvokationInstance = GetMethod.Invoke(target, null);
+                    Object MethodInvokationResult = toStringMethodInfo
+                        .Invoke(InvokationInstance, new Object[] { C_STR_DATETIMEFORMAT });
+                    
+                    // normal property, convertible 2 string
+                    xmlWriter.WriteElementStringIfNotNull(Name, 
+                        MethodInvokationResult.ToString());
+                    break;
+
+                case mfEnumSerializationType.Element:
+                    Object propertyValue = GetMethod.Invoke(target, null);
+                    xmlWriter.WriteElementStringIfNotNull(Name,
+                        (propertyValue != null) ? propertyValue.ToString() : null);
+                    break;
+
+
+                case mfEnumSerializationType.Enum:
+                    Object value = GetMethod.Invoke(target, null);
+                    string contentOfValueAsString = value.ToString();
+                    
+                    // examine of the enum definition is "inline" or "bounded"
+                    // depends on the limitations of XmlDocumentSerialization::ReadEnum
+                    if (!contentOfValueAsString.IsNumber())
+                    {
+                        // get enum from object value
+                        contentOfValueAsString = ElementType.GetFields()[0].GetValue(value).ToString();
+                    }
+
+                    xmlWriter.WriteElementStringIfNotNull(Name, contentOfValueAsString);
+                    break;
+
+
+                case mfEnumSerializationType.Boolean:
+                    bool b = (bool)GetMethod.Invoke(target, null);
+                    xmlWriter.WriteElementStringIfNotNull(Name, b.SerializeAsString());
+                    break;
+
+
+                case mfEnumSerializationType.Array:
+                    throw new NotImplementedException("array serialization");
+
+
+                default:
+                    throw new mfXmlException("no serialization implementation 4 type : " +
+                        SerializationType + " found");
+            }
+        }
+
+
+        /// <summary>
+        /// throw new exception if no childMap is aviable
+        /// </summary>
+        private
+        void Check4ChildMap()
+        {
+            if (!HasChildMap)
+                throw new mfXmlException("no child map 4 element " +
+                    ToString() + " available");
+
+            return;
+        }
+
+
+        public
+        void Deserialize(XmlReader xmlReader, Object target)
+        {
+            // 2 "protect" the stream, if element doesn't match..
+            if (xmlReader.IsElementInvalid(this))
+                return;
+            
+            switch(SerializationType)
+            {
+                case mfEnumSerializationType.Class:
+                    xmlReader.IsElementInvalid(this);
+                    Check4ChildMap();
+                    
+                    target = GetMethod.Invoke(target, null);
+                    ChildMap.DeserializeMap(xmlReader, target);
+                    break;
+
+                case mfEnumSerializationType.Element:
+                    xmlReader.Read();
+                    if (xmlReader.IsNotNodeTextType(this))
+                        break;
+                    
+                    Object elementTypeValue = xmlReader.Value.ConvertToElementType(this);
+                    SetElement(xmlReader, target, elementTypeValue);
+                    break;
+                    
+                case mfEnumSerializationType.DateTime:
+                    xmlReader.Read();
+                    if (xmlReader.IsNotNodeTextType(this))
+                        break;
+
+                    DateTime dateTime = xmlReader.Value.ConvertToDateTime();
+                    SetElement(xmlReader, target, dateTime);
+                    break;
+                    
+                case mfEnumSerializationType.Enum:
+                    xmlReader.Read();
+                    if (xmlReader.IsNotNodeTextType(this))
+                        break;
+                    
+                    int intValue = xmlReader.Value.DeserializeEnumAsStringNumber();
+                    SetElement(xmlReader, target, intValue);
+                    break;
+
+                case mfEnumSerializationType.Boolean:
+                    xmlReader.Read();
+                    if (xmlReader.IsNotNodeTextType(this))
+                        break;
+
+                    bool value = xmlReader.Value.DeserializeBool();
+                    SetElement(xmlReader, target, value);
+                    break;
+
+                case mfEnumSerializationType.Array:
+                    throw new NotImplementedException("array deserialization");
+
+                default:
+                    throw new NotImplementedException("SerializationType: " + SerializationType);
+            }
+        }
+
+        private
+        void SetElement(XmlReader xmlReader, object targetOfInvoke, object targetValue)
+        {
+            if (xmlReader.Value.IsNullOrEmpty())
+                return;
+            
+            SetMethod.Invoke(targetOfInvoke, new object[] { targetValue });
+            xmlReader.Read();
+            xmlReader.AssertIfEndElementIsInvalid(this);
+            xmlReader.Read();
+        }
+
+
+        public override string ToString()
+        {
+            return Name;
+        }
+
+    }
+
+    public class mfMapElementCollection : ArrayList
+    {
+        public mfMapElementCollection()
+        {
+        }
+
+
+        private 
+        mfMapElement AssertIfTypeIsInvalid(mfMapElement value)
+        {
+            mfMapElement me = value as mfMapElement;
+
+            if (me == null)
+                throw new Exception(this.GetType() + 
+                    ": value '" + value +
+                    "' is no valid object from type '" + this.GetType() +
+                    "'");
+
+            return me;
+        }
+
+        /// <summary>
+        /// Strongly typed indexer
+        /// </summary>
+        /// <param name="index"></param>
+        /// <returns></returns>
+
+        public mfMapElement this[int index]
+        {
+            get 
+            {
+                return base[index] as mfMapElement; 
+            }
+
+            set 
+            {
+                mfMapElement me = AssertIfTypeIsInvalid(value);
+                base[index] = me;
+            }
+        }
+
+
+        public int Add(mfMapElement value)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(value);
+            return base.Add(me);
+        }
+
+
+        ///
+        /// Wrapping all remaining methods, if necessary.
+        /// 
+        public int BinarySearch(mfMapElement value, IComparer comparer)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(value);
+            return base.BinarySearch(me, comparer);
+        }
+
+        public bool Contains(mfMapElement value)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(value);
+            return base.Contains(me);
+        }
+
+        public int IndexOf(mfMapElement value)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(value);
+            return base.IndexOf(me);
+        }
+
+        public int IndexOf(mfMapElement value, int startIndex)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(value);
+            return base.IndexOf(me, startIndex);
+        }
+
+        public int IndexOf(mfMapElement value, int startIndex, int count)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(value);
+            return base.IndexOf(me, startIndex, count);
+        }
+
+        public void Insert(int index, mfMapElement value)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(value);
+            base.Insert(index, me);
+        }
+
+        public new void Remove(mfMapElement obj)
+        {
+            mfMapElement me = AssertIfTypeIsInvalid(obj);
+            base.Remove(me);
+        }
+    }
+
+    public class mfSerializationMap
+    {
+        public mfSerializationMap(Type targetType)
+        {
+            SerializationElements = new mfMapElementCollection();
+            TargetType = targetType;
+        }
+
+
+        public mfMapElementCollection SerializationElements { get; private set; }
+
+
+        public Type TargetType { get; set; }
+
+
+
+        public void SerializeMap(System.Ext.Xml.XmlWriter xmlWriter, Object target)
+        {
+            xmlWriter.WriteStartElement(TargetType.Name);
+
+            foreach (mfMapElement mapElement in SerializationElements)
+            {
+                mapElement.Serialize(xmlWriter, target);
+            }
+
+            xmlWriter.WriteEndElement();
+        }
+
+
+
+        /// <summary>
+        /// Operates 2 sync with the serialization process, of course.
+        /// </summary>
+        /// <param name="xmlReader"></param>
+        /// <param name="target"></param>
+        public void DeserializeMap(XmlReader xmlReader, Object target)
+        {
+            xmlReader.AssertIfMapIsInvalid(this);
+            xmlReader.Read();
+
+            foreach (mfMapElement mapElement in SerializationElements)
+            {
+                mapElement.Deserialize(xmlReader, target);
+            }
+        }
+    }
+
+
+    public static class mfSerializationMapCreator
+    {
+        private
+        const string C_STR_SET_PREFIX = "set_";
+
+        private
+        const string C_STR_GET_PREFIX = "get_";
+
+        private
+        const int    C_STR_PROPERTY_EXTRACT_STARTINDEX = 4;
+
+
+        //
+        // override of DateTime.ToString() uses preferred string format
+        //
+
+        private
+        const string C_STR_ELEMENT_SERIALIZATION_NAMESPACE = "System.";
+
+        private
+        const string C_STR_ELEMENT_DATETIME_SERIALIZATION = "System.DateTime";
+
+        private
+        const string C_STR_ELEMENT_BOOLEAN_SERIALIZATION = "System.Boolean";
+
+        public 
+        static mfSerializationMap CreateMapForType(Type targetType)
+        {
+            if (!targetType.IsCustomClass())
+                throw new mfXmlException(targetType + " have to be a custom class");
+            
+            mfSerializationMap serializationMap = ExtractMapElements(targetType);
+            mfSerializationMapIterator.delInspectElement inspectElementAction =
+                new mfSerializationMapIterator.delInspectElement(DetermineSerializationStrategy);
+
+            mfSerializationMapIterator.IterateThroughMap(serializationMap,
+                inspectElementAction, null);
+            
+            return serializationMap;
+        }
+
+        private 
+        static void DetermineSerializationStrategy(mfMapElement mapElement, 
+            Int32 depth, InspectParameter para)
+        {
+            bool elementNamespace  = mapElement.ElementType.FullName.IndexOf(C_STR_ELEMENT_SERIALIZATION_NAMESPACE) == 0;
+            bool dateTimeNamespace = mapElement.ElementType.FullName.IndexOf(C_STR_ELEMENT_DATETIME_SERIALIZATION) == 0;
+            bool booleanNamespace  = mapElement.ElementType.FullName.IndexOf(C_STR_ELEMENT_BOOLEAN_SERIALIZATION) == 0;
+
+            if (mapElement.ElementType.IsCustomClass())
+            {
+                mapElement.SerializationType = mfEnumSerializationType.Class;
+                return;
+            }
+
+            if (booleanNamespace)
+            {
+                mapElement.SerializationType = mfEnumSerializationType.Boolean;
+                return;
+            }
+            
+            if (dateTimeNamespace)
+            {
+                mapElement.SerializationType = mfEnumSerializationType.DateTime;
+                return;
+            }
+
+            if (elementNamespace)
+            {
+                mapElement.SerializationType = mfEnumSerializationType.Element;
+                return;
+            }
+
+            if (mapElement.ElementType.IsEnum)
+            {
+                mapElement.SerializationType = mfEnumSerializationType.Enum;
+                return;
+            }
+
+            if (mapElement.ElementType.IsArray)
+            {
+                mapElement.SerializationType = mfEnumSerializationType.Array;
+                return;
+            }
+
+            throw new mfXmlException("no check for type: " + mapElement.ElementType + " worked");
+        }
+
+        private
+        static mfSerializationMap ExtractMapElements(Type targetType)
+        {
+            mfSerializationMap serializationMap = new mfSerializationMap(targetType);
+
+            MethodInfo[] methodInfos = targetType.GetMethods();
+            
+            Hashtable targetTypeProperties = new Hashtable();
+            foreach (MethodInfo methodInfo in methodInfos)
+            {
+                bool setter = CheckOnSetter(methodInfo);
+                bool getter = CheckOnGetter(methodInfo);
+
+                if (setter || getter)
+                {
+                    String propertyName = methodInfo.Name.Substring(
+                        C_STR_PROPERTY_EXTRACT_STARTINDEX);
+
+                    // import 1 the mapElement -> maybe we need additional information
+                    // in the HandleElement method call, so here is no iteration possible
+                    mfMapElement me = HandleElement(serializationMap, targetTypeProperties,
+                        propertyName);
+
+                    if (setter)
+                        me.SetMethod = methodInfo;
+                    else if (getter)
+                        me.GetMethod = methodInfo;
+
+                    // automatic recursion is enabled by the "?if?" --check:
+                    //  ("first go through all leaf nodes")
+                    if (me.ElementType.IsCustomClass() && me.IsComplete)
+                        me.ChildMap = ExtractMapElements(me.ElementType);   // assignment prohibited if no recursion
+                }
+            }
+
+            return serializationMap;
+        }
+
+        private
+        static mfMapElement HandleElement(mfSerializationMap map, 
+            Hashtable properties, String propName)
+        {
+            mfMapElement mapElement = null;
+
+            if (!properties.Contains(propName))
+            {
+                mapElement = new mfMapElement(propName);
+                properties.Add(propName, mapElement);
+                map.SerializationElements.Add(mapElement);
+            }
+
+            else
+            {
+                mapElement = (properties[propName] as mfMapElement);
+            }
+
+            return mapElement;
+        }
+
+        private 
+        static bool CheckOnSetter(MethodInfo method)
+        {
+            if (method.Name.IndexOf(C_STR_SET_PREFIX) == 0)
+                return true;
+
+            return false;
+        }
+
+        private 
+        static bool CheckOnGetter(MethodInfo method)
+        {
+            if (method.Name.IndexOf(C_STR_GET_PREFIX) == 0)
+                return true;
+
+            return false;
+        }
+    }
+
+    class mfSerializationMapIterator
+    {
+        public delegate void delInspectElement(mfMapElement mapElement,
+            Int32 depth, InspectParameter para);
+
+        
+        /// <summary>
+        /// Does iteration work 4 CreateMapForType
+        /// </summary>
+        public 
+        static void IterateThroughMap(mfSerializationMap map,
+            delInspectElement inspectElementAction, InspectParameter para)
+        {
+            IterateThroughMapInternal(map, inspectElementAction, 0, para);
+        }
+
+
+        private
+        static void IterateThroughMapInternal(mfSerializationMap map,
+            delInspectElement inspectElementAction, Int32 depth, InspectParameter para)
+        {
+            // no action: Simple enumeration of properties 
+            foreach (mfMapElement element in map.SerializationElements)
+            {    
+                InspectElement(inspectElementAction, element, depth, para);
+            }
+        }
+
+
+        private
+        static void InspectElement(delInspectElement inspectElementAction, 
+            mfMapElement element, Int32 depth, InspectParameter para)
+        {
+            // inspect / execute action
+            inspectElementAction(element, depth, para);
+            
+            if (element.HasChildMap)
+            {
+                ++depth;
+                IterateThroughMapInternal(element.ChildMap, inspectElementAction, depth, para);
+            }
+        }
+    }
+
+
+    public class mfXmlException : Exception
+    {
+        public mfXmlException(string errorMessage) : base(errorMessage)
+        {
+            ;
+        }
+
+        public mfXmlException(string errorMessage, Exception innerEx) : base(errorMessage, innerEx)
+        {
+            ;
+        }
+
+    }
+
+    public class mfXmlSerializer
+    {
+        private
+        const string C_STR_DEFAULT_XML_HEADER = "version=\"1.0\" encoding=\"utf-8\"";
+
+        public
+        string XmlHeader { get; set; }
+
+        private
+        Type TargetType { get; set; }
+
+        /// <summary>
+        /// Jump start on serialization & deserialization
+        /// </summary>
+        public
+        mfSerializationMap SerializationMap { get; private set; }
+
+
+        public mfXmlSerializer(Type targetType)
+        {
+            // be sure the targetType can be serialized!
+            TargetType = targetType;
+            SerializationMap = mfSerializationMapCreator.CreateMapForType(TargetType);
+            XmlHeader = C_STR_DEFAULT_XML_HEADER;
+        }
+
+        /// <summary>
+        /// If the target is instance of the same type that serializer
+        /// .. to be continued..
+        /// 
+        /// With the SerializationMap class the unmanaged resources are gone.
+        /// This means: Target instances are only possible to be serialized based
+        /// on the type that the serializer is connected with.
+        /// </summary>
+        /// <param name="target"></param>
+        /// <returns>A serialized XML string</returns>
+        public string Serialize(object target)
+        {
+            if (!TargetType.IsInstanceOfType(target))
+                throw new mfXmlException("target is not from type: " + TargetType.Name);
+
+            MemoryStream memoryStream = new MemoryStream();
+            using (System.Ext.Xml.XmlWriter xmlWriter = System.Ext.Xml.XmlWriter.Create(memoryStream))
+            {
+                xmlWriter.WriteProcessingInstruction("xml", XmlHeader);
+               
+                SerializationMap.SerializeMap(xmlWriter, target);
+                
+                xmlWriter.Flush();
+                xmlWriter.Close();
+            }
+            
+
+            return memoryStream.ConvertToString();
+        }
+
+        /// <summary>
+        /// Again, to .net mf developers: I hate it, but pls keep in mind  that
+        /// you generic "invented" methods [e.g. xmlDoc.SelectSingleNode()]
+        /// destroy exactly this solution w/o a signal 2 the [mf programmer].
+        /// </summary>
+        /// <param name="source"></param>
+        /// <returns></returns>
+        public object Deserialize(string source)
+        {
+            MemoryStream memoryStream = source.ConvertToMemoryStream();
+            XmlReaderSettings xmlReaderSettings = new XmlReaderSettings
+            {
+                IgnoreComments = true,
+                IgnoreWhitespace = true,
+                CheckCharacters = false
+            };
+
+            object target = null;
+            using (XmlReader xmlReader = XmlReader.Create(memoryStream, xmlReaderSettings))
+            {
+                xmlReader.Read();  // read header
+                xmlReader.Read();  // read type name
+
+                target = TargetType.CreateInstance(new Type[] {}, new Object[] {});
+                SerializationMap.DeserializeMap(xmlReader, target);
+            }
+
+            return target;
+        }
+    }
+}
