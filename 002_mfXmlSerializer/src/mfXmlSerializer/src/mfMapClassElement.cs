@@ -37,6 +37,7 @@ namespace mfXmlSerializer {
       
       //recursive call
       ChildMap.DeserializeMap(xmlReader, target);
+      xmlReader.Read();
     }
 
 
