@@ -42,6 +42,23 @@ namespace mfXmlSerializer.Tests {
     public ArrayList Items { get; set; }
   }
 
+  public class Node {
+    public Node Next { get; set; }
+  }
+
+  public class WithArray {
+    public int[] Sizes { get; set; }
+  }
+
+  // its constructor leaves To and Lines null
+  public class Shipment {
+    public Customer To { get; set; }
+    public LineList Lines { get; set; }
+    public string Label { get { return "s"; } }
+    public string Secret { set { } }
+    public string Note { get; set; }
+  }
+
   public class SerializerTests {
 
     private const string C_STR_HEAD = "<?xml version=\"1.0\" encoding=\"utf-8\"?>";
@@ -71,6 +88,8 @@ namespace mfXmlSerializer.Tests {
                             "Color:mfMapEnumElement", "Buyer:mfMapClassElement", "Lines:mfMapArrayListElement",
                             "Note:mfMapSimpleElement" }, kinds );
       Assert.Equal( typeof(Line), map.SerializationElements[8].ChildMap.TargetType );
+      Assert.Equal( 4, new mfXmlTypedSerializer( typeof(Shipment) ).SerializationMap.SerializationElements.Count );
+      Assert.IsType<mfMapArrayElement>( new mfXmlTypedSerializer( typeof(WithArray) ).SerializationMap.SerializationElements[0] );
     }
 
     [Fact]
@@ -78,6 +97,7 @@ namespace mfXmlSerializer.Tests {
 
       Assert.Throws<mfXmlException>( () => new mfXmlTypedSerializer( typeof(string) ) );
       Assert.Throws<mfXmlException>( () => new mfXmlTypedSerializer( typeof(WithPlainList) ) );
+      Assert.Throws<mfXmlException>( () => new mfXmlTypedSerializer( typeof(Node) ) );
     }
 
     [Fact]
@@ -127,6 +147,16 @@ namespace mfXmlSerializer.Tests {
       Assert.Equal( 2, back.Lines.Count );
       Assert.Equal( "X2", back.Lines[1].Sku );
       Assert.Equal( "n", back.Note );
+
+      var shipment = new Shipment { To = new Customer(), Lines = new LineList(), Note = "n" };
+      shipment.Lines.Add( new Line { Sku = "X1" } );
+      serializer = new mfXmlTypedSerializer( typeof(Shipment) );
+
+      var backShipment = (Shipment)serializer.Deserialize( serializer.Serialize( shipment ) );
+
+      Assert.NotNull( backShipment.To );
+      Assert.Equal( "X1", backShipment.Lines[0].Sku );
+      Assert.Equal( "n", backShipment.Note );
     }
 
     [Fact]
@@ -141,15 +171,21 @@ namespace mfXmlSerializer.Tests {
       Assert.Null( back.Buyer.Name );
       Assert.Empty( back.Lines );
       Assert.Equal( "n", back.Note );
+
+      back = (Order)new mfXmlTypedSerializer( typeof(Order) ).Deserialize(
+               C_STR_HEAD + "<Order><Placed>2026-12-11T08:30:05.250Z</Placed></Order>" );
+
+      Assert.Equal( new DateTime( 2026, 12, 11, 8, 30, 5 ), back.Placed );
     }
 
     [Fact]
-    public void Deserialize_RefusesInvalidBoolAndDate() {
+    public void Deserialize_RefusesInvalidBoolDateAndRoot() {
 
       var serializer = new mfXmlTypedSerializer( typeof(Order) );
 
       Assert.Throws<mfXmlException>( () => serializer.Deserialize( C_STR_HEAD + "<Order><Paid>yes</Paid></Order>" ) );
       Assert.Throws<mfXmlException>( () => serializer.Deserialize( C_STR_HEAD + "<Order><Placed>soon</Placed></Order>" ) );
+      Assert.Throws<mfXmlException>( () => serializer.Deserialize( C_STR_HEAD + "<Customer><Name>Kim</Name></Customer>" ) );
     }
   }
 }

@@ -206,8 +206,16 @@ namespace mfXmlSerializer
                     xmlReader.IsElementInvalid(this);
                     Check4ChildMap();
                     
+                    Object parent = target;
                     target = GetMethod.Invoke(target, null);
+                    if (target == null)
+                    {
+                        target = ElementType.CreateInstance(new Type[] { }, new object[] { });
+                        SetMethod.Invoke(parent, new object[] { target });
+                    }
+
                     ChildMap.DeserializeMap(xmlReader, target);
+                    xmlReader.Read();
                     break;
 
                 case mfEnumSerializationType.Element:
@@ -260,7 +268,8 @@ namespace mfXmlSerializer
             if (xmlReader.Value.IsNullOrEmpty())
                 return;
             
-            SetMethod.Invoke(targetOfInvoke, new object[] { targetValue });
+            if (SetMethod != null)
+                SetMethod.Invoke(targetOfInvoke, new object[] { targetValue });
             xmlReader.Read();
             xmlReader.AssertIfEndElementIsInvalid(this);
             xmlReader.Read();
@@ -407,6 +416,9 @@ namespace mfXmlSerializer
         public void DeserializeMap(XmlReader xmlReader, Object target)
         {
             xmlReader.AssertIfMapIsInvalid(this);
+            if (xmlReader.IsEmptyElement)
+                return;
+
             xmlReader.Read();
 
             foreach (mfMapElement mapElement in SerializationElements)
@@ -448,7 +460,7 @@ namespace mfXmlSerializer
             if (!targetType.IsCustomClass())
                 throw new mfXmlException(targetType + " have to be a custom class");
             
-            mfSerializationMap serializationMap = ExtractMapElements(targetType);
+            mfSerializationMap serializationMap = ExtractMapElements(targetType, new ArrayList());
             mfSerializationMapIterator.delInspectElement inspectElementAction =
                 new mfSerializationMapIterator.delInspectElement(DetermineSerializationStrategy);
 
@@ -465,6 +477,12 @@ namespace mfXmlSerializer
             bool elementNamespace  = mapElement.ElementType.FullName.IndexOf(C_STR_ELEMENT_SERIALIZATION_NAMESPACE) == 0;
             bool dateTimeNamespace = mapElement.ElementType.FullName.IndexOf(C_STR_ELEMENT_DATETIME_SERIALIZATION) == 0;
             bool booleanNamespace  = mapElement.ElementType.FullName.IndexOf(C_STR_ELEMENT_BOOLEAN_SERIALIZATION) == 0;
+
+            if (mapElement.ElementType.IsArray)
+            {
+                mapElement.SerializationType = mfEnumSerializationType.Array;
+                return;
+            }
 
             if (mapElement.ElementType.IsCustomClass())
             {
@@ -496,18 +514,17 @@ namespace mfXmlSerializer
                 return;
             }
 
-            if (mapElement.ElementType.IsArray)
-            {
-                mapElement.SerializationType = mfEnumSerializationType.Array;
-                return;
-            }
-
             throw new mfXmlException("no check for type: " + mapElement.ElementType + " worked");
         }
 
         private
-        static mfSerializationMap ExtractMapElements(Type targetType)
+        static mfSerializationMap ExtractMapElements(Type targetType, ArrayList parentTypes)
         {
+            // a type within itself would be mapped without end
+            if (parentTypes.Contains(targetType))
+                throw new mfXmlException(targetType + " contains itself");
+
+            parentTypes.Add(targetType);
             mfSerializationMap serializationMap = new mfSerializationMap(targetType);
 
             MethodInfo[] methodInfos = targetType.GetMethods();
@@ -523,6 +540,10 @@ namespace mfXmlSerializer
                     String propertyName = methodInfo.Name.Substring(
                         C_STR_PROPERTY_EXTRACT_STARTINDEX);
 
+                    // a property w/o get-method can't be serialized
+                    if (setter && targetType.GetMethod(C_STR_GET_PREFIX + propertyName) == null)
+                        continue;
+
                     // import 1 the mapElement -> maybe we need additional information
                     // in the HandleElement method call, so here is no iteration possible
                     mfMapElement me = HandleElement(serializationMap, targetTypeProperties,
@@ -535,11 +556,12 @@ namespace mfXmlSerializer
 
                     // automatic recursion is enabled by the "?if?" --check:
                     //  ("first go through all leaf nodes")
-                    if (me.ElementType.IsCustomClass() && me.IsComplete)
-                        me.ChildMap = ExtractMapElements(me.ElementType);   // assignment prohibited if no recursion
+                    if (me.IsComplete && me.ElementType.IsCustomClass())
+                        me.ChildMap = ExtractMapElements(me.ElementType, parentTypes);   // assignment prohibited if no recursion
                 }
             }
 
+            parentTypes.Remove(targetType);
             return serializationMap;
         }
 

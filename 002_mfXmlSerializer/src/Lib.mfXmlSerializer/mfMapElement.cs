@@ -229,11 +229,19 @@ namespace mfXmlSerializer
                     Check4ChildMap();
 
                     //target must be initialized, otherwise, how could we deserialize the map
-                    //into the target
+                    //into the target: if the parent left it null, it is created here
+                    object parent = target;
                     target = GetMethod.Invoke(target, null);
 
-                    //start deserialization with the child map
+                    if (target == null)
+                    {
+                        target = ElementType.CreateInstance(new Type[] { }, new object[] { });
+                        SetMethod.Invoke(parent, new object[] { target });
+                    }
+
+                    //start deserialization with the child map, then step past its end tag
                     ChildMap.DeserializeMap(xmlReader, target);
+                    xmlReader.Read();
                     break;
 
 
@@ -297,7 +305,8 @@ namespace mfXmlSerializer
             if (xmlReader.Value.IsNullOrEmpty())
                 return;
 
-            SetMethod.Invoke(targetOfInvoke, new object[] { targetValue });
+            if (SetMethod != null)
+                SetMethod.Invoke(targetOfInvoke, new object[] { targetValue });
             xmlReader.Read();
             xmlReader.AssertIfEndElementIsInvalid(this);
             xmlReader.Read();

@@ -11,7 +11,7 @@ namespace mfXmlSerializer
         public
         static void AssertIfMapIsInvalid(this XmlReader xmlReader, mfSerializationMap map)
         {
-            if(xmlReader.Name != map.TargetType.Name &&
+            if(xmlReader.Name != map.TargetType.Name ||
                 (xmlReader.NodeType != XmlNodeType.Element))
                     throw new mfXmlException
                         ("no '" + map.TargetType.Name + "' element found");
@@ -38,7 +38,7 @@ namespace mfXmlSerializer
 
         public static void AssertIfEndElementIsInvalid(this XmlReader xmlReader, mfMapElement mapElement)
         {
-            if (xmlReader.Name != mapElement.Name && 
+            if (xmlReader.Name != mapElement.Name || 
                 xmlReader.NodeType != XmlNodeType.EndElement)
                 throw new mfXmlException
                     ("no '" + mapElement.Name + "' end-element found");

@@ -93,6 +93,11 @@ namespace mfXmlSerializer {
 
       var list = GetMethod.Invoke(target, null);
 
+      if ( list == null ) {
+        list = ElementType.CreateInstance( new Type[]{}, new object[]{} );
+        SetMethod.Invoke( target, new object[]{ list } );
+      }
+
       while( Name == xmlReader.Name ) {
 
         object newItem = ItemType.CreateInstance( new Type[]{}, new object[]{} );

@@ -162,7 +162,8 @@ namespace mfXmlSerializer {
       if ( xmlReader.Value.IsNullOrEmpty() )
         return;
 
-      SetMethod.Invoke( targetOfInvoke , new object[]{ targetValue } );
+      if ( SetMethod != null )
+        SetMethod.Invoke( targetOfInvoke , new object[]{ targetValue } );
       
       xmlReader.Read();
       xmlReader.AssertIfEndElementIsInvalid( this );

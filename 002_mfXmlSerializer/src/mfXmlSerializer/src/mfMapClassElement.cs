@@ -1,3 +1,4 @@
+using System;
 using System.Ext.Xml;
 using System.Reflection;
 using System.Xml;
@@ -33,7 +34,13 @@ namespace mfXmlSerializer {
       
       this.Check4ChildMap();
       
+      object parent = target;
       target = GetMethod.Invoke(target, null);
+      
+      if ( target == null ) {
+        target = ElementType.CreateInstance( new Type[]{}, new object[]{} );
+        SetMethod.Invoke( parent, new object[]{ target } );
+      }
       
       //recursive call
       ChildMap.DeserializeMap(xmlReader, target);

@@ -68,6 +68,9 @@ namespace mfXmlSerializer {
       
       xmlReader.AssertIfMapIsInvalid( this );
       
+      if ( xmlReader.IsEmptyElement )
+        return;
+      
       xmlReader.Read();
       
       foreach ( mfMapBaseElement element in SerializationElements ) {

@@ -19,7 +19,7 @@ namespace mfXmlSerializer {
       if ( !targetType.IsCustomClass() )
         throw new mfXmlException("" + targetType + " have to be a custom class");
       
-      mfSerializationMap map = ExtractMapElements( targetType.Name, targetType );
+      mfSerializationMap map = ExtractMapElements( targetType.Name, targetType, new ArrayList() );
       
       mfSerializationMapCreationIterator.delCreateSpecificElement action = new mfSerializationMapCreationIterator.delCreateSpecificElement(DetermineSerializationStrategy);
       
@@ -28,7 +28,11 @@ namespace mfXmlSerializer {
       return map;
     }
 
-    private static mfSerializationMap ExtractMapElements( string mapName, Type targetType) {
+    private static mfSerializationMap ExtractMapElements( string mapName, Type targetType, ArrayList parentTypes) {
+      
+      //a type within itself would be mapped without end
+      if ( parentTypes.Contains( targetType ) )
+        throw new mfXmlException("" + targetType + " contains itself");
       
       mfSerializationMap map = new mfSerializationMap( mapName, targetType );
 
@@ -37,12 +41,14 @@ namespace mfXmlSerializer {
       
       GatherGetterMethods( map, methods, properties );
 
-      GatherSetterMethods( methods, properties );
+      parentTypes.Add( targetType );
+      GatherSetterMethods( methods, properties, parentTypes );
+      parentTypes.Remove( targetType );
       
       return map;
     }
 
-    private static void GatherSetterMethods(MethodInfo[] methods, Hashtable properties) {
+    private static void GatherSetterMethods(MethodInfo[] methods, Hashtable properties, ArrayList parentTypes) {
       
       foreach ( MethodInfo method in methods ) {
         
@@ -54,6 +60,10 @@ namespace mfXmlSerializer {
           
           mfMapBaseElement mapElement = properties[ propName ] as mfMapBaseElement;
           
+          //no get-method: nothing to serialize
+          if ( mapElement == null )
+            continue;
+          
           if ( isSetter )
             mapElement.SetMethod = method;
 
@@ -64,10 +74,10 @@ namespace mfXmlSerializer {
               if ( mapElement is mfMapArrayListElement ) {
                 
                 mfMapArrayListElement alElement = mapElement as mfMapArrayListElement;
-                mapElement.ChildMap = ExtractMapElements( propName, alElement.ItemType );
+                mapElement.ChildMap = ExtractMapElements( propName, alElement.ItemType, parentTypes );
               }
               else
-                mapElement.ChildMap = ExtractMapElements( propName, mapElement.ElementType );
+                mapElement.ChildMap = ExtractMapElements( propName, mapElement.ElementType, parentTypes );
             }
           }
         }                  
@@ -167,6 +177,9 @@ namespace mfXmlSerializer {
       if ( mapElement.ElementType.IsArrayList() )
         return mapElement;
         
+      if ( mapElement.ElementType.IsArray )
+        return new mfMapArrayElement( mapElement );
+        
       if ( mapElement.ElementType.IsCustomClass() )
         return new mfMapClassElement( mapElement );
 
@@ -182,9 +195,6 @@ namespace mfXmlSerializer {
       //order is important: after isStdType
       if ( mapElement.ElementType.IsEnum )
         return new mfMapEnumElement( mapElement );
-        
-      if ( mapElement.ElementType.IsArray )
-        return new mfMapArrayElement( mapElement );
 
       throw new mfXmlException( "no check for type: " + mapElement.ElementType + " worked" );
     }

@@ -9,7 +9,7 @@ namespace mfXmlSerializer {
     private static char[] C_STR_DATETIME_SPACESPLITTER = new char[]{'T'};
     private static char[] C_STR_DATETIME_DATESPLITTER = new char[]{'-'};
     private static char[] C_STR_DATETIME_TIMESPLITTER = new char[]{':'};
-    private static char[] C_STR_DATETIME_SUBTIMESPLITTER = new char[]{'+','-'};
+    private static char[] C_STR_DATETIME_SUBTIMESPLITTER = new char[]{'+','-','Z','.'};
     private const string C_STR_BOOL_TRUE = "True";
     private const string C_STR_BOOL_FALSE = "False";
 
@@ -56,7 +56,7 @@ namespace mfXmlSerializer {
       int min = Convert.ToInt32( arrTime[1] );
       
       string strSeconds = arrTime[2];
-      //ignore time zone
+      //ignore fractional seconds and time zone
       if ( strSeconds.IndexOfAny( C_STR_DATETIME_SUBTIMESPLITTER, 0 ) > 0 )
         strSeconds = strSeconds.Split( C_STR_DATETIME_SUBTIMESPLITTER, 2 )[0];
       

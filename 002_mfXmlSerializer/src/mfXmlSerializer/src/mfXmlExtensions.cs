@@ -6,8 +6,8 @@ namespace mfXmlSerializer {
 
     public static void AssertIfMapIsInvalid(this XmlReader xmlReader, mfSerializationMap map) {
 
-      if ( xmlReader.Name != map.TargetType.Name && xmlReader.NodeType != XmlNodeType.Element )
-        throw new mfXmlException("no '" + map.TargetType.Name + "' element found");
+      if ( xmlReader.Name != map.Name || xmlReader.NodeType != XmlNodeType.Element )
+        throw new mfXmlException("no '" + map.Name + "' element found");
     }
 
     public static bool IsElementInvalid(this XmlReader xmlReader, mfMapBaseElement mapElement) {
@@ -28,7 +28,7 @@ namespace mfXmlSerializer {
 
     public static void AssertIfEndElementIsInvalid( this XmlReader xmlReader, mfMapBaseElement mapElement ) {
 
-      if ( xmlReader.Name != mapElement.Name && xmlReader.NodeType != XmlNodeType.EndElement )
+      if ( xmlReader.Name != mapElement.Name || xmlReader.NodeType != XmlNodeType.EndElement )
         throw new mfXmlException("no '" + mapElement.Name + "' end-element found");
     }
     
