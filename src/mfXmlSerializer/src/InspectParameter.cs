@@ -1,17 +1,17 @@
 namespace mfXmlSerializer {
   public class InspectParameter {
     
-    private mfMapBaseElement mmfMaXMlDev_MapElement;
+    private mfMapBaseElement mmfMaBaEl_MapElement;
     private int mi_Depth;
 
     public mfMapBaseElement MapElement {
       
       get {
-        return mmfMaXMlDev_MapElement;
+        return mmfMaBaEl_MapElement;
       }
       
       set {
-        mmfMaXMlDev_MapElement = value;
+        mmfMaBaEl_MapElement = value;
       }
     }
 

@@ -28,9 +28,9 @@ namespace mfXmlSerializer {
       if ( xmlReader.IsNotNodeTextType( this ) )
         return;
         
-      int enumNumberValueAsString = xmlReader.Value.DeserializeEnumAsStringNumber();
+      int enumNumberValue = xmlReader.Value.DeserializeEnumAsStringNumber();
       
-      SetElement( xmlReader, target, enumNumberValueAsString );
+      SetElement( xmlReader, target, enumNumberValue );
       
     }
 

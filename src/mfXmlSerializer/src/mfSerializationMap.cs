@@ -6,7 +6,7 @@ namespace mfXmlSerializer {
   public class mfSerializationMap {
 
     private mfMapElementCollection mfMaElColl_SerializationElements;
-    private Type mmfMap_TargetType;
+    private Type mTyp_TargetType;
     private string mstr_SerializationName;
 
     public mfSerializationMap(string name, Type targetType) {
@@ -30,11 +30,11 @@ namespace mfXmlSerializer {
     public Type TargetType {
       
       get {
-        return mmfMap_TargetType;
+        return mTyp_TargetType;
       }
       
       set {
-        mmfMap_TargetType = value;
+        mTyp_TargetType = value;
       }
     }
 

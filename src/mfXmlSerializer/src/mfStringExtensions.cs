@@ -6,7 +6,7 @@ using System.Globalization;
 namespace mfXmlSerializer {
   public static class mfStringExtensions {
 
-    private static char[] C_STR_DATETIME_SPACESPLITTER = new char[]{'T'};
+    private static char[] C_STR_DATETIME_DATEANDTIMESPLITTER = new char[]{'T'};
     private static char[] C_STR_DATETIME_DATESPLITTER = new char[]{'-'};
     private static char[] C_STR_DATETIME_TIMESPLITTER = new char[]{':'};
     private static char[] C_STR_DATETIME_SUBTIMESPLITTER = new char[]{'+','-','Z','.'};
@@ -41,8 +41,8 @@ namespace mfXmlSerializer {
       
       try {
       
-      //TIME
-      string[] arrDateTime = dateTimeString.Split( C_STR_DATETIME_SPACESPLITTER, 2 );
+      //DATE AND TIME
+      string[] arrDateTime = dateTimeString.Split( C_STR_DATETIME_DATEANDTIMESPLITTER, 2 );
       //DATE
       string[] arrDate = arrDateTime[0].Split( C_STR_DATETIME_DATESPLITTER, 3 );
       //TIME
