@@ -149,8 +149,7 @@ namespace mfXmlSerializer
 
 
                 case mfEnumSerializationType.DateTime:
-                    System.Type type = ElementType;
-                    MethodInfo convertMethod = type.GetMethod("ToString", new Type[] { typeof(string) });
+                    MethodInfo convertMethod = ElementType.GetMethod("ToString", new Type[] { typeof(string) });
 
                     object dateInvokeResult = GetMethod.Invoke(target, null);
 

@@ -293,15 +293,13 @@ namespace mfXmlSerializer
         private 
         mfMapElement AssertIfTypeIsInvalid(mfMapElement value)
         {
-            mfMapElement me = value as mfMapElement;
-
-            if (me == null)
+            if (value == null)
                 throw new Exception(this.GetType() + 
                     ": value '" + value +
                     "' is no valid object from type '" + this.GetType() +
                     "'");
 
-            return me;
+            return value;
         }
 
         /// <summary>
@@ -319,16 +317,14 @@ namespace mfXmlSerializer
 
             set 
             {
-                mfMapElement me = AssertIfTypeIsInvalid(value);
-                base[index] = me;
+                base[index] = AssertIfTypeIsInvalid(value);
             }
         }
 
 
         public int Add(mfMapElement value)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(value);
-            return base.Add(me);
+            return base.Add(AssertIfTypeIsInvalid(value));
         }
 
 
@@ -337,44 +333,37 @@ namespace mfXmlSerializer
         /// 
         public int BinarySearch(mfMapElement value, IComparer comparer)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(value);
-            return base.BinarySearch(me, comparer);
+            return base.BinarySearch(AssertIfTypeIsInvalid(value), comparer);
         }
 
         public bool Contains(mfMapElement value)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(value);
-            return base.Contains(me);
+            return base.Contains(AssertIfTypeIsInvalid(value));
         }
 
         public int IndexOf(mfMapElement value)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(value);
-            return base.IndexOf(me);
+            return base.IndexOf(AssertIfTypeIsInvalid(value));
         }
 
         public int IndexOf(mfMapElement value, int startIndex)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(value);
-            return base.IndexOf(me, startIndex);
+            return base.IndexOf(AssertIfTypeIsInvalid(value), startIndex);
         }
 
         public int IndexOf(mfMapElement value, int startIndex, int count)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(value);
-            return base.IndexOf(me, startIndex, count);
+            return base.IndexOf(AssertIfTypeIsInvalid(value), startIndex, count);
         }
 
         public void Insert(int index, mfMapElement value)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(value);
-            base.Insert(index, me);
+            base.Insert(index, AssertIfTypeIsInvalid(value));
         }
 
         public new void Remove(mfMapElement obj)
         {
-            mfMapElement me = AssertIfTypeIsInvalid(obj);
-            base.Remove(me);
+            base.Remove(AssertIfTypeIsInvalid(obj));
         }
     }
 

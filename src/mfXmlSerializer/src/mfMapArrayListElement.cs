@@ -77,7 +77,7 @@ namespace mfXmlSerializer {
       if ( list == null )
         return;
       
-      int cntElements = Convert.ToInt32(CountMethod.Invoke( list , null ).ToString());
+      int cntElements = Convert.ToInt32(CountMethod.Invoke( list , null ));
       
       for( int i = 0 ; i < cntElements ; i++ ) {
         

@@ -13,8 +13,7 @@ namespace mfXmlSerializer {
 
     protected override void SerializeElement(XmlWriter xmlWriter, object source) {
       
-      var dateTimeType = this.ElementType;
-      var toStringMethod = dateTimeType.GetMethod("ToString", new Type[]{ typeof(string) });
+      var toStringMethod = this.ElementType.GetMethod("ToString", new Type[]{ typeof(string) });
       
       var dateTime = this.GetMethod.Invoke(source, null);
       var strSerializedDate = toStringMethod.Invoke(dateTime, new object[]{C_STR_DATETIMEFORMAT});
@@ -29,8 +28,7 @@ namespace mfXmlSerializer {
       if ( xmlReader.IsNotNodeTextType( this ) )
         return;
         
-      var rawValue = xmlReader.Value;
-      DateTime rawDateTime = rawValue.ConvertToDateTime();
+      DateTime rawDateTime = xmlReader.Value.ConvertToDateTime();
       
       this.SetElement( xmlReader, target, rawDateTime );
     }

@@ -88,9 +88,7 @@ namespace mfXmlSerializer {
   public mfMapElementCollection() {}
 
 	private mfMapBaseElement AssertIfTypeIsInvalid(mfMapBaseElement value) {
-		mfMapBaseElement casted = value;
-
-    if (casted == null)
+    if (value == null)
 			throw new Exception(
 				this.GetType().ToString()
 				+ ": value '"
@@ -99,55 +97,46 @@ namespace mfXmlSerializer {
 				+ this.GetType().ToString() + "'"
 			);
 			
-    return casted;
+    return value;
 	}
 
 	public new mfMapBaseElement this[int index] {
 		get { return (base[index]) as mfMapBaseElement; }
 		set { 
-			mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-			base[ index ] = casted; 
+			base[ index ] = this.AssertIfTypeIsInvalid(value); 
 		}
 	}
 
 	public new int Add(mfMapBaseElement value) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-		return base.Add(casted);
+		return base.Add(this.AssertIfTypeIsInvalid(value));
 	}
 
 	public new int BinarySearch(mfMapBaseElement value, System.Collections.IComparer comparer) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-		return base.BinarySearch(casted, comparer);
+		return base.BinarySearch(this.AssertIfTypeIsInvalid(value), comparer);
 	}
 
 	public new bool Contains(mfMapBaseElement value) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-		return base.Contains(casted);
+		return base.Contains(this.AssertIfTypeIsInvalid(value));
 	}
 
 	public new int IndexOf(mfMapBaseElement value) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-		return base.IndexOf(casted);
+		return base.IndexOf(this.AssertIfTypeIsInvalid(value));
 	}
 
 	public new int IndexOf(mfMapBaseElement value, int startIndex) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-		return base.IndexOf(casted, startIndex);
+		return base.IndexOf(this.AssertIfTypeIsInvalid(value), startIndex);
 	}
 
 	public new int IndexOf(mfMapBaseElement value, int startIndex, int count) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-		return base.IndexOf(casted, startIndex, count);
+		return base.IndexOf(this.AssertIfTypeIsInvalid(value), startIndex, count);
 	}
 
 	public new void Insert(int index, mfMapBaseElement value) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(value);
-		base.Insert(index, casted);
+		base.Insert(index, this.AssertIfTypeIsInvalid(value));
 	}
 
 	public new void Remove(mfMapBaseElement obj) {
-		mfMapBaseElement casted = this.AssertIfTypeIsInvalid(obj);
-		base.Remove(casted);
+		base.Remove(this.AssertIfTypeIsInvalid(obj));
 	}
   
   }  

@@ -12,7 +12,7 @@ namespace mfXmlSerializer {
       
       for ( int i = 0 ; i < map.SerializationElements.Count ; i++ ) {
         
-        mfMapBaseElement element = (mfMapBaseElement)map.SerializationElements[i];
+        mfMapBaseElement element = map.SerializationElements[i];
         
         map.SerializationElements[i] = InspectElement( inspectElementAction, element, depth, para );
       }

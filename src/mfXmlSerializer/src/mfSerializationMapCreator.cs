@@ -17,7 +17,7 @@ namespace mfXmlSerializer {
     public static mfSerializationMap CreateMapForType(Type targetType) {
       
       if ( !targetType.IsCustomClass() )
-        throw new mfXmlException("" + targetType + " have to be a custom class");
+        throw new mfXmlException(targetType + " have to be a custom class");
       
       mfSerializationMap map = ExtractMapElements( targetType.Name, targetType, new ArrayList() );
       
@@ -32,7 +32,7 @@ namespace mfXmlSerializer {
       
       //a type within itself would be mapped without end
       if ( parentTypes.Contains( targetType ) )
-        throw new mfXmlException("" + targetType + " contains itself");
+        throw new mfXmlException(targetType + " contains itself");
       
       mfSerializationMap map = new mfSerializationMap( mapName, targetType );
 
@@ -52,9 +52,7 @@ namespace mfXmlSerializer {
       
       foreach ( MethodInfo method in methods ) {
         
-        bool isSetter = CheckOnSetter( method );
-        
-        if ( isSetter ) {
+        if ( CheckOnSetter( method ) ) {
           
           string propName = method.Name.Substring( C_STR_PROPERTY_EXTRACT_STARTINDEX );
           
@@ -64,8 +62,7 @@ namespace mfXmlSerializer {
           if ( mapElement == null )
             continue;
           
-          if ( isSetter )
-            mapElement.SetMethod = method;
+          mapElement.SetMethod = method;
 
           if ( mapElement.ElementType.IsCustomClass() || mapElement.ElementType.IsArrayList() ) {
             
@@ -88,16 +85,13 @@ namespace mfXmlSerializer {
       
       foreach ( MethodInfo method in methods ) {
         
-        bool isGetter = CheckOnGetter( method );
-        
-        if ( isGetter ) {
+        if ( CheckOnGetter( method ) ) {
 
           string propName = method.Name.Substring( C_STR_PROPERTY_EXTRACT_STARTINDEX );
           
           mfMapBaseElement mapElement = HandleElement( method.ReturnType, map, properties, propName );
           
-          if ( isGetter )
-            mapElement.GetMethod = method;
+          mapElement.GetMethod = method;
 
         }
       }
@@ -111,7 +105,7 @@ namespace mfXmlSerializer {
       
       if ( !properties.Contains( propName ) ) {
         
-        mapElement = InstantiateElement( targetType, propName, mapElement );
+        mapElement = InstantiateElement( targetType, propName );
         
         properties.Add( propName, mapElement );
         map.SerializationElements.Add( mapElement );
@@ -124,7 +118,7 @@ namespace mfXmlSerializer {
       return mapElement;
     }
 
-    private static mfMapBaseElement InstantiateElement( Type targetType, string propName, mfMapBaseElement mapElement ) {
+    private static mfMapBaseElement InstantiateElement( Type targetType, string propName ) {
       
       if ( targetType.IsArrayList() ) {
         

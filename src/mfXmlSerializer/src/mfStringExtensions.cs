@@ -93,7 +93,7 @@ namespace mfXmlSerializer {
         return Convert.ToDouble( value );
 
       if ( mapElement.ElementType.Equals( typeof(bool) ) )
-        return value == C_STR_BOOL_TRUE ? true : false;
+        return value == C_STR_BOOL_TRUE;
 
       if ( mapElement.ElementType.Equals( typeof(CultureInfo) ) )
         return typeof(CultureInfo).CreateInstance( new Type[]{ typeof(string) }, new object[]{ value } );

@@ -6,12 +6,10 @@ namespace mfXmlSerializer
     {
         public mfXmlException(string errorMessage) : base(errorMessage)
         {
-            ;
         }
 
         public mfXmlException(string errorMessage, Exception innerEx) : base(errorMessage, innerEx)
         {
-            ;
         }
 
     }
